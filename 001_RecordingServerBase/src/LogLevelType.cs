@@ -1,0 +1,12 @@
+namespace RecordingServerBase
+{
+    public enum LogLevelType
+    {
+        None,
+        Debug,
+        Comment,
+        Info,
+        Warning,
+        Error
+    }
+}
