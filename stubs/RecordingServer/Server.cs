@@ -134,7 +134,11 @@ namespace RecordingServer
                 response = new XElement("Response", new XAttribute("Type", type));
                 Guid senderGuid = Guid.Parse(command.Attribute("SenderGUID").Value);
 
-                Log("Handle", string.Format("{0} from {1} ({2})", type, senderIP, senderGuid), LogLevelType.Debug);
+                // The three queries that the Log Crawler sends every second are not logged, or they would flood the log.
+                if (type != CommandType.GetLog && type != CommandType.GetRecorderCount && type != CommandType.GetRecordingStatus)
+                {
+                    Log("Handle", string.Format("{0} from {1} ({2})", type, senderIP, senderGuid), LogLevelType.Debug);
+                }
                 bool succeeded = Execute(type, command, senderIP, senderGuid, response);
                 response.Add(new XAttribute("Succeeded", succeeded));
             }
