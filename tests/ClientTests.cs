@@ -266,6 +266,17 @@ public class ClientTests : IDisposable
         _client.Connection.GetVersion();
         Assert.Equal("unable to send command GetVersion", _client.Next<RecordingServerBase.ErrorEventArgs>().Message);
 
+        System.Net.Sockets.TcpListener garbage = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        garbage.Start();
+        using (Client unreadable = new Client(((System.Net.IPEndPoint)garbage.LocalEndpoint).Port))
+        using (System.Net.Sockets.TcpClient peer = garbage.AcceptTcpClient())
+        {
+            byte[] response = System.Text.Encoding.UTF8.GetBytes("<Response Type=\"Unknown\" />");
+            peer.GetStream().Write(BitConverter.GetBytes(response.Length).Concat(response).ToArray(), 0, response.Length + 4);
+            Assert.Contains("Unknown", unreadable.Next<RecordingServerBase.ErrorEventArgs>().Message);
+        }
+        garbage.Stop();
+
         int port = _server.Port;
         _server.Stop();
         Connection refused = new Connection();

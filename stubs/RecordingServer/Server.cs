@@ -82,13 +82,15 @@ namespace RecordingServer
             using (client)
             using (NetworkStream stream = client.GetStream())
             {
+                BinaryReader reader = new BinaryReader(stream);
+                BinaryWriter writer = new BinaryWriter(stream);
                 try
                 {
-                    byte[] header = new byte[4];
-                    while (ReadFully(stream, header))
+                    while (true)
                     {
-                        byte[] data = new byte[BitConverter.ToInt32(header, 0)];
-                        if (!ReadFully(stream, data))
+                        int length = reader.ReadInt32();
+                        byte[] data = reader.ReadBytes(length);
+                        if (data.Length < length)
                         {
                             break;
                         }
@@ -97,28 +99,13 @@ namespace RecordingServer
                         if (response != null)
                         {
                             byte[] payload = Encoding.UTF8.GetBytes(response.ToString(SaveOptions.DisableFormatting));
-                            stream.Write(BitConverter.GetBytes(payload.Length), 0, 4);
-                            stream.Write(payload, 0, payload.Length);
+                            writer.Write(payload.Length);
+                            writer.Write(payload);
                         }
                     }
                 }
                 catch (IOException) { }
             }
-        }
-
-        private static bool ReadFully(Stream stream, byte[] buffer)
-        {
-            int offset = 0;
-            while (offset < buffer.Length)
-            {
-                int read = stream.Read(buffer, offset, buffer.Length - offset);
-                if (read == 0)
-                {
-                    return false;
-                }
-                offset += read;
-            }
-            return true;
         }
 
         /// <summary>
