@@ -67,6 +67,10 @@ namespace RecordingClient
                     connection.StartRecording(ReadCameras(file), ReadDriveMounts(file), (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds);
                     break;
                 case "stop":
+                    if (words.Length < 2)
+                    {
+                        throw new ArgumentException("no recorder ID");
+                    }
                     List<RecorderEntry> recorders = new List<RecorderEntry>();
                     for (int i = 1; i < words.Length; i++)
                     {
