@@ -328,7 +328,7 @@ namespace RecordingServer
             lock (_lock)
             {
                 List<Recorder> removed = _recorders.FindAll(match);
-                _recorders.RemoveAll(match);
+                _recorders.RemoveAll(removed.Contains);
                 return removed;
             }
         }
