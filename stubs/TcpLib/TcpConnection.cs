@@ -224,11 +224,7 @@ namespace TcpLib
                 // A local Close ends the read with an exception; the peer's end is reported below.
             }
 
-            if (MarkDisconnected())
-            {
-                _stream.Close();
-                RaiseState(ConnectionStates.Disconnected);
-            }
+            Close();
         }
 
         private bool ReadFully(byte[] buffer)
