@@ -174,6 +174,7 @@ public class ClientTests : IDisposable
         Assert.Equal(new[] { 2 }, IDs(_client.Ask<RecorderEventArgs>(c => c.GetRecordingStatus())));
 
         Assert.False(_client.Ask<RecorderEventArgs>(c => c.StopRecording(started.Recorder)).Succeeded);
+        _client.Connection.StopRecording();
     }
 
     [Fact]
@@ -265,6 +266,11 @@ public class ClientTests : IDisposable
         _client.Connection.SenderGuid = Guid.Empty;
         _client.Connection.GetVersion();
         Assert.Equal("unable to send command GetVersion", _client.Next<RecordingServerBase.ErrorEventArgs>().Message);
+        _client.Connection.GetRecorderCount();
+        Assert.Equal("unable to send command GetRecorderCount", _client.Next<RecordingServerBase.ErrorEventArgs>().Message);
+        _client.Connection.GetRecordingStatus();
+        Assert.Equal("unable to send command GetRecordingStatus", _client.Next<RecordingServerBase.ErrorEventArgs>().Message);
+        Assert.Equal("unable to send command VideoEdit", _client.Ask<RecordingServerBase.ErrorEventArgs>(c => c.VideoEdit(new List<VideoEditJob>(), false, 1)).Message);
 
         System.Net.Sockets.TcpListener garbage = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         garbage.Start();

@@ -30,6 +30,9 @@ public class CameraTests
         Assert.Equal("/videos", copy.RecordingPath);
         Assert.Equal("720x480", element.Element("Resolution").Value);
         Assert.True(XNode.DeepEquals(element, copy.ToXElement(string.Empty)));
+
+        Assert.Equal("/common/a.mp4", new Camera { Filename = "a.mp4" }.ToXElement("/common").Element("Filename").Value);
+        Assert.Equal("a.mp4", new Camera { Filename = "a.mp4" }.ToXElement(null).Element("Filename").Value);
     }
 
     [Fact]
@@ -50,6 +53,9 @@ public class CameraTests
         Camera axis = new Camera { Manufacturer = Camera.CameraManufacturerEnum.Axis, Name = "say \"hi\"", FragmentedHeader = true, MinFragDuration = 40 };
         Assert.Equal(" -stimeout 2000000 -i \"rtsp://127.0.0.1/axis-media/media.amp\" -movflags frag_keyframe -min_frag_duration 40 -c:v copy -b:a 64k -bufsize 14000 -metadata title=\"say \\\"hi\\\"\" \"a.mp4\"",
             axis.GetFFMPEGArguments("a.mp4"));
+        axis.Username = "viewer";
+        axis.Password = "pw";
+        Assert.Contains("-i \"rtsp://viewer:pw@127.0.0.1/axis-media/media.amp\"", axis.GetFFMPEGArguments("a.mp4"));
     }
 
     [Fact]

@@ -156,7 +156,7 @@ namespace RecordingServerBase
             }
             else
             {
-                rtspUrl = string.Format("rtsp://{0}{1}", IP, AXIS_STREAM);
+                rtspUrl = string.Format("{0}{1}", rtsp.TrimEnd('/'), AXIS_STREAM);
             }
 
             if (RTSPProtocol != RTSPProtocolEnum.Default)
@@ -482,13 +482,13 @@ namespace RecordingServerBase
                 element.Add(new XElement("ID", ID));
                 element.Add(new XElement("Manufacturer", CameraManufacturerName));
                 element.Add(new XElement("Type", RecordingTypeName));
-                if (RecordingPath != string.Empty)
+                if (!string.IsNullOrEmpty(RecordingPath))
                 {
                     element.Add(new XElement("Filename", Path.Combine(RecordingPath, Filename)));
                 }
                 else
                 {
-                    element.Add(new XElement("Filename", Path.Combine(commonRecordingPath, Filename))); ;
+                    element.Add(new XElement("Filename", Path.Combine(commonRecordingPath ?? string.Empty, Filename))); ;
                 }
                 element.Add(new XElement("IP", IP));
                 element.Add(new XElement("IDSIndex", IDSIndex));

@@ -65,7 +65,7 @@ namespace RecordingServerBase
             get 
             {
                 System.Net.IPAddress ip;
-                if (System.Net.IPAddress.TryParse(_connection.RemoteIPAddress, out ip))
+                if (_connection != null && System.Net.IPAddress.TryParse(_connection.RemoteIPAddress, out ip))
                     return ip;
 
                 return System.Net.IPAddress.None; 
@@ -96,9 +96,12 @@ namespace RecordingServerBase
 
         public void Disconnect()
         {
-            if (_connection != null && _connection.IsConnected)
+            if (_connection != null)
             {
                 _connection.Close();
+                _connection.OnConnectionStateChanged -= OnConnectionStateChangedEvent;
+                _connection.OnError -= OnConnectionError;
+                _connection.OnPacketReceived -= OnPacketReceived;
                 _connection = null;
             }
         }
@@ -113,7 +116,7 @@ namespace RecordingServerBase
         {
             List<Camera> cameras = new List<Camera>();
 
-            foreach (RecorderEntry entry in recorder)
+            foreach (RecorderEntry entry in recorder ?? new List<RecorderEntry>())
             {
                 Camera camera = new Camera();
 
@@ -186,7 +189,8 @@ namespace RecordingServerBase
         {
             XDocument command = Command.CreateCommand(CommandType.GetRecorderCount);
             XAttribute attribute = new XAttribute("AllCameras", allCameras);
-            command.Root.Add(attribute);
+            if (command != null)
+                command.Root.Add(attribute);
 
             SendCommand(command, CommandType.GetRecorderCount);
         }
@@ -201,7 +205,8 @@ namespace RecordingServerBase
         {
             XDocument command = Command.CreateCommand(CommandType.GetRecordingStatus);
             XAttribute attribute = new XAttribute("AllCameras", allCameras);
-            command.Root.Add(attribute);
+            if (command != null)
+                command.Root.Add(attribute);
 
             SendCommand(command, CommandType.GetRecordingStatus);
         }
@@ -211,8 +216,11 @@ namespace RecordingServerBase
             XDocument command = Command.CreateCommand(CommandType.VideoEdit, null, null, 0, jobs);
             XAttribute attributeSendStatusMessages = new XAttribute("SendStatusMessages", sendStatusMessages);
             XAttribute attributeVideoEditID = new XAttribute("VideoEditID", videoEditID);
-            command.Root.Add(attributeSendStatusMessages);
-            command.Root.Add(attributeVideoEditID);
+            if (command != null)
+            {
+                command.Root.Add(attributeSendStatusMessages);
+                command.Root.Add(attributeVideoEditID);
+            }
 
 
             SendCommand(command, CommandType.VideoEdit);

@@ -182,13 +182,16 @@ namespace RecordingServerBase
 
         public void FromXElement(XElement log)
         {
-            _logMessages.Clear();
-            LogEntry logEntry;
-            foreach (XElement element in log.Elements("LogEntry"))
+            lock (_lockObject)
             {
-                logEntry = new LogEntry();
-                logEntry.FromXElement(element);
-                _logMessages.Add(logEntry);
+                _logMessages.Clear();
+                LogEntry logEntry;
+                foreach (XElement element in log.Elements("LogEntry"))
+                {
+                    logEntry = new LogEntry();
+                    logEntry.FromXElement(element);
+                    _logMessages.Add(logEntry);
+                }
             }
         }
 
