@@ -190,6 +190,7 @@ namespace RecordingServerLogCrawler
 
                 doc.Save(dlg.FileName);
             }
+            dlg.Dispose();
         }
 
         void ConnectionOnConnectionStateChanged(object sender, ConnectionStateChangedEventArgs e)
