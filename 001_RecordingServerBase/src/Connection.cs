@@ -74,7 +74,7 @@ namespace RecordingServerBase
 
         private TcpConnection _connection;
         private UTF8Encoding _encoding = new UTF8Encoding();
-        private ResponeParser _parser = new ResponeParser();
+        private ResponseParser _parser = new ResponseParser();
 
         public Connection()
         {

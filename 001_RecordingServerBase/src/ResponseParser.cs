@@ -6,9 +6,9 @@ using System.Xml.Linq;
 
 namespace RecordingServerBase
 {
-    internal class ResponeParser
+    internal class ResponseParser
     {
-        public ResponeParser()
+        public ResponseParser()
         { }
 
         public RecorderEventArgs CreateRecorderEventArgs(XDocument doc, CommandType command)
@@ -128,8 +128,7 @@ namespace RecordingServerBase
                 VideoEditJob.JobTypeEnum jobType = VideoEditJob.JobTypeByName( element.Attribute("Type").Value );
                 int durationInMS = Int32.Parse(element.Attribute("Duration").Value);
 
-                VideoEditJobEntry veje = new VideoEditJobEntry(id, jobType, durationInMS);
-                jobs.Add(veje);
+                jobs.Add(new VideoEditJobEntry(id, jobType, durationInMS));
             }
 
             return new VideoEditEventArgs(succeeded, command, videoEditID, jobs);
