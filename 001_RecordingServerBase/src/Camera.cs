@@ -468,7 +468,7 @@ namespace RecordingServerBase
                 return ID + " - " + RecordingTypeName + "\t" + IP.ToString();
         }
 
-        #region Serialaztion
+        #region Serialization
 
         public XElement ToXElement(string commonRecordingPath)
         {
@@ -488,7 +488,7 @@ namespace RecordingServerBase
                 }
                 else
                 {
-                    element.Add(new XElement("Filename", Path.Combine(commonRecordingPath ?? string.Empty, Filename))); ;
+                    element.Add(new XElement("Filename", Path.Combine(commonRecordingPath ?? string.Empty, Filename)));
                 }
                 element.Add(new XElement("IP", IP));
                 element.Add(new XElement("IDSIndex", IDSIndex));
@@ -537,27 +537,27 @@ namespace RecordingServerBase
         {
             try
             {
-                if (camera.Element("ID") != null) { ID = int.Parse((string)camera.Element("ID").Value); }
-                if (camera.Element("Manufacturer") != null) { CameraManufacturerName = (string)camera.Element("Manufacturer").Value; }
-                if (camera.Element("Type") != null) { RecordingTypeName = (string)camera.Element("Type").Value; }
+                if (camera.Element("ID") != null) { ID = int.Parse(camera.Element("ID").Value); }
+                if (camera.Element("Manufacturer") != null) { CameraManufacturerName = camera.Element("Manufacturer").Value; }
+                if (camera.Element("Type") != null) { RecordingTypeName = camera.Element("Type").Value; }
                 if (camera.Element("Filename") != null)
                 {
-                    Filename = (string)camera.Element("Filename").Value;
+                    Filename = camera.Element("Filename").Value;
                     RecordingPath = Path.GetDirectoryName(Filename);
                 }
-                if (camera.Element("IP") != null) { IP = IPAddress.Parse((string)camera.Element("IP").Value); }
-                if (camera.Element("IDSIndex") != null) { IDSIndex = int.Parse((string)camera.Element("IDSIndex").Value); }
-                if (camera.Element("Username") != null) { Username = (string)camera.Element("Username").Value; }
-                if (camera.Element("Password") != null) { Password = (string)camera.Element("Password").Value; }
-                if (camera.Element("StreamIndex") != null) { StreamIndex = int.Parse((string)camera.Element("StreamIndex").Value); }
-                if (camera.Element("Line") != null) { Line = int.Parse((string)camera.Element("Line").Value); }
-                if (camera.Element("IDSFPS") != null) { IDSFPS = int.Parse((string)camera.Element("IDSFPS").Value); }
-                if (camera.Element("IDSExposureTime") != null) { IDSExposureTime = int.Parse((string)camera.Element("IDSExposureTime").Value); }
-                if (camera.Element("IDSUndistortEnabled") != null) { IDSUndistortEnabled = bool.Parse((string)camera.Element("IDSUndistortEnabled").Value); }
-                if (camera.Element("EnableAudio") != null) { EnableAudio = bool.Parse((string)camera.Element("EnableAudio").Value); }
-                if (camera.Element("Muxer") != null) { MuxerName = (string)camera.Element("Muxer").Value; }
-                if (camera.Element("BoschPTZEnabled") != null) { BoschPTZEnabled = bool.Parse((string)camera.Element("BoschPTZEnabled").Value); }
-                if (camera.Element("RecordingServerID") != null) { RecordingServerID = int.Parse((string)camera.Element("RecordingServerID").Value); }
+                if (camera.Element("IP") != null) { IP = IPAddress.Parse(camera.Element("IP").Value); }
+                if (camera.Element("IDSIndex") != null) { IDSIndex = int.Parse(camera.Element("IDSIndex").Value); }
+                if (camera.Element("Username") != null) { Username = camera.Element("Username").Value; }
+                if (camera.Element("Password") != null) { Password = camera.Element("Password").Value; }
+                if (camera.Element("StreamIndex") != null) { StreamIndex = int.Parse(camera.Element("StreamIndex").Value); }
+                if (camera.Element("Line") != null) { Line = int.Parse(camera.Element("Line").Value); }
+                if (camera.Element("IDSFPS") != null) { IDSFPS = int.Parse(camera.Element("IDSFPS").Value); }
+                if (camera.Element("IDSExposureTime") != null) { IDSExposureTime = int.Parse(camera.Element("IDSExposureTime").Value); }
+                if (camera.Element("IDSUndistortEnabled") != null) { IDSUndistortEnabled = bool.Parse(camera.Element("IDSUndistortEnabled").Value); }
+                if (camera.Element("EnableAudio") != null) { EnableAudio = bool.Parse(camera.Element("EnableAudio").Value); }
+                if (camera.Element("Muxer") != null) { MuxerName = camera.Element("Muxer").Value; }
+                if (camera.Element("BoschPTZEnabled") != null) { BoschPTZEnabled = bool.Parse(camera.Element("BoschPTZEnabled").Value); }
+                if (camera.Element("RecordingServerID") != null) { RecordingServerID = int.Parse(camera.Element("RecordingServerID").Value); }
                 if (camera.Element("Record") != null) { Record = bool.Parse(camera.Element("Record").Value); }
                 if (camera.Element("Show") != null) { Show = bool.Parse(camera.Element("Show").Value); }
                 if (camera.Element("IsRecording") != null) { IsRecording = bool.Parse(camera.Element("IsRecording").Value); }

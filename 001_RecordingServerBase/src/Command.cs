@@ -64,56 +64,56 @@ namespace RecordingServerBase
 
         private static XDocument CreateVideoEditCommand(List<VideoEditJob> videoEditJobs)
         {
-            XDocument rSCommand = CreateSimpleCommand(CommandType.VideoEdit, _senderGuid);
+            XDocument rsCommand = CreateSimpleCommand(CommandType.VideoEdit, _senderGuid);
 
             foreach (VideoEditJob job in videoEditJobs)
             {
-                rSCommand.Root.Add(VideoEditJob.ToXElement(job));
+                rsCommand.Root.Add(VideoEditJob.ToXElement(job));
             }
 
-            return rSCommand;
+            return rsCommand;
         }
 
         private static XDocument CreateDriveMountCommand(List<DriveMount> driveMounts)
         {
-            XDocument rSCommand = CreateSimpleCommand(CommandType.MountDrives, _senderGuid);
+            XDocument rsCommand = CreateSimpleCommand(CommandType.MountDrives, _senderGuid);
 
             foreach (DriveMount driveMount in driveMounts)
             {
-                rSCommand.Root.Add(driveMount.ToXElement());
+                rsCommand.Root.Add(driveMount.ToXElement());
             }
 
-            return rSCommand;
+            return rsCommand;
         }
 
         private static XDocument CreateStartCommand(List<DriveMount> driveMounts, List<Camera> cameras, int timeStamp)
         {
-            XDocument rSCommand = CreateSimpleCommand(CommandType.Start, _senderGuid);
+            XDocument rsCommand = CreateSimpleCommand(CommandType.Start, _senderGuid);
 
             if (driveMounts != null)
             {
                 foreach (DriveMount driveMount in driveMounts)
                 {
-                    rSCommand.Root.Add(driveMount.ToXElement());
+                    rsCommand.Root.Add(driveMount.ToXElement());
                 }
             }
             foreach (Camera camera in cameras)
             {
-                rSCommand.Root.Add(camera.ToXElement(camera.RecordingPath));
+                rsCommand.Root.Add(camera.ToXElement(camera.RecordingPath));
             }
-            rSCommand.Root.Add(new XAttribute("TimeStamp", timeStamp));
+            rsCommand.Root.Add(new XAttribute("TimeStamp", timeStamp));
 
-            return rSCommand;
+            return rsCommand;
         }
 
         private static XDocument CreateStopCommand(List<Camera> cameras)
         {
-            XDocument rSCommand = CreateSimpleCommand(CommandType.Stop, _senderGuid);
+            XDocument rsCommand = CreateSimpleCommand(CommandType.Stop, _senderGuid);
             foreach (Camera camera in cameras)
             {
-                rSCommand.Root.Add(new XElement("Recorder", new XAttribute("RecorderID", camera.RecorderID)));
+                rsCommand.Root.Add(new XElement("Recorder", new XAttribute("RecorderID", camera.RecorderID)));
             }
-            return rSCommand;
+            return rsCommand;
         }
 
         private static XDocument CreateSetLogLevelCommand(LogLevelType level)

@@ -198,8 +198,7 @@ namespace RecordingServerBase
         {
             try
             {
-                MountType mountType = (MountType)Enum.Parse(typeof(MountType), name);
-                return mountType;
+                return (MountType)Enum.Parse(typeof(MountType), name);
             }
             catch
             {
