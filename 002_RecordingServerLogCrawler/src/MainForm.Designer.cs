@@ -27,7 +27,7 @@ namespace RecordingServerLogCrawler
         private System.Windows.Forms.ColumnHeader Filename;
         private System.Windows.Forms.ColumnHeader Frame;
         private System.Windows.Forms.ColumnHeader FPS;
-        private System.Windows.Forms.ColumnHeader Size;
+        private System.Windows.Forms.ColumnHeader VideoSize;
         private System.Windows.Forms.ColumnHeader Bitrate;
         private System.Windows.Forms.ColumnHeader StartDelay;
         private System.Windows.Forms.ColumnHeader RecorderID;
@@ -74,7 +74,7 @@ namespace RecordingServerLogCrawler
             this.Filename = new System.Windows.Forms.ColumnHeader();
             this.Frame = new System.Windows.Forms.ColumnHeader();
             this.FPS = new System.Windows.Forms.ColumnHeader();
-            this.Size = new System.Windows.Forms.ColumnHeader();
+            this.VideoSize = new System.Windows.Forms.ColumnHeader();
             this.Bitrate = new System.Windows.Forms.ColumnHeader();
             this.StartDelay = new System.Windows.Forms.ColumnHeader();
             this._logGroup = new System.Windows.Forms.GroupBox();
@@ -274,7 +274,7 @@ namespace RecordingServerLogCrawler
             this.Filename,
             this.Frame,
             this.FPS,
-            this.Size,
+            this.VideoSize,
             this.Bitrate,
             this.StartDelay,
             this.RecorderID,
@@ -315,12 +315,12 @@ namespace RecordingServerLogCrawler
             this.FPS.Text = "FPS";
             this.FPS.Width = 47;
             // 
-            // Size
+            // VideoSize
             // 
-            this.Size.DisplayIndex = 5;
-            this.Size.Text = "Size";
-            this.Size.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            this.Size.Width = 100;
+            this.VideoSize.DisplayIndex = 5;
+            this.VideoSize.Text = "Size";
+            this.VideoSize.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            this.VideoSize.Width = 100;
             // 
             // Bitrate
             // 
